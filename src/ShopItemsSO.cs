@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/***An item offered in the store***/
+public class ShopItemsSO : ScriptableObject
+{
+}
