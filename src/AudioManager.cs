@@ -78,9 +78,8 @@ public class AudioManager : MonoBehaviour
                 case "Music":
                     s.source.outputAudioMixerGroup = musicGroup;
                     break;
-                // Here the type must be "Weapons" with an s, unlike the "Weapon" check above; any
-                // other type gets no mixer group set.
-                case "Weapons":
+                // Any other type gets no mixer group set.
+                case "Weapon":
                     s.source.outputAudioMixerGroup = weaponsGroup;
                     break;
             }
