@@ -100,10 +100,11 @@ public class Boss : MonoBehaviour
                     nextStage.Invoke();
                 }
             }
-            // Each hit at zero health schedules another Die call two seconds later, since immortal
-            // is never set here.
+            // At zero health the boss turns immortal, so Die is scheduled once and later hits are
+            // ignored.
             if (health <= 0)
             {
+                immortal = true;
                 Invoke("Die", 2f);
             }
         }
