@@ -206,12 +206,13 @@ public class JobTests
         Assert.Equal(1, stats.coins);
 
         UnityEngine.Object.Instantiate(Spawner().table1[1].GetComponent<Fish>().drop);
+        Engine.Run(2.5f);
+        Assert.Equal(11, stats.health);
         UnityEngine.Object.Instantiate(coinPrefab);
         Engine.Run(0.5f);
         stats.roundOver.Invoke();
         Engine.Run(2.5f);
         Assert.Empty(All<Drops>());
-        Assert.Equal(11, stats.health);
         Assert.Equal(2, stats.coins);
     }
 
