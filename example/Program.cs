@@ -16,7 +16,8 @@ public static class Program
         Engine.Load("Game");
         GameObject.Find("Spawner").GetComponent<FishSpawner>().StartRound();
         GameObject gun = GameObject.Find("Gun");
-        for (int second = 0; second < 30; second++)
+        // One shot every two seconds, which is too slow to stop every fish.
+        for (int shot = 0; shot < 15; shot++)
         {
             // A fish on screen that has started, so has its health (prefabs have none).
             Fish target = Engine.objects.Select(go => go.GetComponent<Fish>()).FirstOrDefault(fish => fish && fish.health > 0 && Math.Abs(fish.transform.position.x) < 8f);
@@ -25,7 +26,7 @@ public static class Program
                 gun.transform.position = target.transform.position;
                 target.Damage(true, gun.GetComponent<GunInstance>().damage);
             }
-            Engine.Run(0.7f);
+            Engine.Run(1.7f);
             // Sweeps the gun over the resting drops so the pickup takes them.
             for (float x = -9f; x <= 9f; x++)
             {
