@@ -83,10 +83,10 @@ public class Boss : MonoBehaviour
         if (!immortal)
         {
             // Damage arrives as a negative amount and is scaled by the multiplier, then clamped to
-            // between 0 and maxHealth.
+            // between 0 and maxHealth. The hit number is made first, from the health the hit finds.
+            DamageText(ammount * damageMultiplier);
             health = Mathf.Clamp(health + (ammount * damageMultiplier), 0, maxHealth);
-            DamageText(ammount);
-            DamageNoise(ammount);
+            DamageNoise(ammount * damageMultiplier);
             healthBar.fillAmount = health / maxHealth;
             // stage indexes healthPercentForNextStage, so once every threshold is passed no more
             // stage events fire.
@@ -142,16 +142,17 @@ public class Boss : MonoBehaviour
         {
             damage *= -1;
         }
-        // The shown number is capped by the health left after the hit. It is shown times ten, so 3
-        // damage reads as 30.
-        int clampDamage = (int)Mathf.Clamp(health, 0, damage);
+        // The shown number is capped by the health the boss had before the hit. It is shown times
+        // ten, so 3 damage reads as 30.
+        float clampDamage = Mathf.Clamp(health, 0, damage);
         hitText.GetComponent<Hitpoints>().number = ((int)(clampDamage * 10)).ToString();
     }
 
     /***Tells noise generator to spawn damage noise***/
     private void DamageNoise(float damage)
     {
-        // Only zero damage makes the shield sound; other amounts play nothing here.
+        // Only zero damage after the multiplier makes the shield sound; other amounts play nothing
+        // here.
         if (damage == 0)
         {
             audioManager.PlaySound("ShieldShot");

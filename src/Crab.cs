@@ -177,13 +177,14 @@ public class Crab : MonoBehaviour
         }
         else
         {
-            hatcher.transform.localPosition = new Vector2(hatcher.transform.position.x, 0.52f);
+            hatcher.transform.localPosition = new Vector2(hatcher.transform.localPosition.x, 0.52f);
             GameObject eggBreak = Instantiate(eggParticles);
             eggBreak.transform.position = new Vector2(transform.position.x, transform.position.y - 0.5f);
             eggBreak.transform.localScale = new Vector2(1, 1);
-            // The count is rolled again on each pass through the loop, and the int Range is
-            // exclusive at the top.
-            for (int i = 0; i < (int)UnityEngine.Random.Range(minMaxEggSpawn.x, minMaxEggSpawn.y); i++)
+            // The count is rolled once a hatch, and the cast to int drops the fraction, so the top
+            // of the range is all but never reached.
+            int eggCount = (int)UnityEngine.Random.Range(minMaxEggSpawn.x, minMaxEggSpawn.y);
+            for (int i = 0; i < eggCount; i++)
             {
                 Invoke("SpawnBabyCrab", UnityEngine.Random.Range(0.15f, 0.25f));
             }

@@ -93,7 +93,8 @@ public class Drops : MonoBehaviour
                     case "Item":
                         break;
                 }
-                // Any other tag is destroyed with no reward.
+                // Any other tag is destroyed with no reward. The round end no longer collects it.
+                statManager.roundOver.RemoveListener(Collect);
                 Destroy(gameObject);
             }
         }

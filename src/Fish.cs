@@ -60,9 +60,6 @@ public class Fish : MonoBehaviour
         fishSpawner.spawnedFishCount++;
         if (isLandCreature)
         {
-            // scale has not been set yet at this point, so sorting here comes only from the spawn
-            // y.
-            GetComponent<SpriteRenderer>().sortingOrder = (int)(transform.position.y + (scale / 10) * -100);
             audioManager.PlaySound("SandWalk");
         }
         else
@@ -111,6 +108,11 @@ public class Fish : MonoBehaviour
             speed *= -1;
             transform.position = new Vector2((transform.position.x * -1), transform.position.y);
         }
+        // Land creatures are sorted once their scale and spawn y are set.
+        if (isLandCreature)
+        {
+            GetComponent<SpriteRenderer>().sortingOrder = (int)(transform.position.y + (scale / 10) * -100);
+        }
     }
 
     /***Manages the automatic fish mobement and health bar fill amount***/
@@ -148,7 +150,7 @@ public class Fish : MonoBehaviour
     /***Kills fish if it collides with the trigger***/
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("FishDeleter"))
+        if (collision.CompareTag("FishDeleter") && isMortal)
         {
             Die(false);
         }
@@ -173,7 +175,7 @@ public class Fish : MonoBehaviour
                 hitTextInstance.transform.SetParent(healthBarCanvas.transform);
                 hitTextInstance.transform.position = transform.position;
                 hitTextInstance.transform.localScale = new Vector3(8, 8, 1);
-                int clampDamage = (int)Mathf.Clamp(health, 0, damage);
+                float clampDamage = Mathf.Clamp(health, 0, damage);
                 hitTextInstance.GetComponent<Hitpoints>().number = ((int)(clampDamage * 10)).ToString();
                 audioManager.PlaySound("FishShot");
                 Instantiate(statManager.bloodParticles, transform.position, transform.rotation);
@@ -202,6 +204,9 @@ public class Fish : MonoBehaviour
     /***Destroys the fish instance, adds health to the player on bullet damage, spawns drops and deletes the health bar on the fish if there is one***/
     public void Die(bool x)
     {
+        // A dead fish is no longer mortal, so a second bullet or the deleter in the same frame
+        // does not kill it again.
+        isMortal = false;
         if (!fishSpawner.menu)
         {
             // A fish that leaves the screen without being shot costs the player one health, except

@@ -182,6 +182,14 @@ public class JobTests
         Assert.InRange(All<Drops>().Count, 1, 3);
         Assert.All(All<Drops>(), drop => Assert.NotEqual(0f, drop.GetComponent<Rigidbody2D>().velocity.x));
         Assert.Equal(5, stats.score);
+        // Two bullets in one frame kill the fish once.
+        Fish twice = Spawn(Spawner().table1[0]);
+        int alive = Spawner().spawnedFishCount;
+        twice.Damage(true, 5f);
+        twice.Damage(true, 5f);
+        Engine.Run(1f / 60f);
+        Assert.Equal(10, stats.score);
+        Assert.Equal(alive - 1, Spawner().spawnedFishCount);
     }
 
     [Fact]
@@ -235,7 +243,7 @@ public class JobTests
         boss.ChangeHealth(-5f);
         Assert.Equal(30f, boss.health);
         Assert.Equal(0.75f, bar.fillAmount);
-        Assert.Equal("50", All<Hitpoints>().Single().number);
+        Assert.Equal("100", All<Hitpoints>().Single().number);
         boss.ChangeHealth(-100f);
         boss.ChangeHealth(-100f);
         Assert.Equal(0f, boss.health);
@@ -254,6 +262,7 @@ public class JobTests
         Boss boss = LandBoss();
         Transform arms = boss.transform.Find("Arms");
         Transform hatcher = boss.transform.Find("EggHatcher");
+        boss.transform.position = new Vector2(2f, 1.5f);
         Engine.Run(1.9f);
         Assert.Equal(0.5f, arms.localPosition.y, 3);
         Engine.Run(0.8f);
@@ -261,6 +270,8 @@ public class JobTests
         Assert.Equal(0.46f, hatcher.localPosition.y, 3);
         Engine.Run(3.4f);
         Assert.InRange(All<Fish>().Count(fish => fish.isMinion), 2, 3);
+        Assert.Equal(0f, hatcher.localPosition.x);
+        boss.transform.position = new Vector2(0f, 1.5f);
 
         SpriteRenderer brain = boss.transform.Find("Body").Find("Brain").GetComponent<SpriteRenderer>();
         boss.ChangeHealth(-14f);
@@ -397,11 +408,10 @@ public class JobTests
             boss.ChangeHealth(hit);
             Assert.Equal(stage, stages);
         }
+        Assert.False(Source("ShieldShot").isPlaying);
         boss.SetDamageMultiplier(0f);
         boss.ChangeHealth(-5f);
         Assert.Equal(10f, boss.health);
-        Assert.False(Source("ShieldShot").isPlaying);
-        boss.ChangeHealth(0f);
         Assert.True(Source("ShieldShot").isPlaying);
     }
 
