@@ -78,10 +78,10 @@ public class AudioManager : MonoBehaviour
                 case "Music":
                     s.source.outputAudioMixerGroup = musicGroup;
                     break;
-                // Any other type gets no mixer group set.
                 case "Weapon":
                     s.source.outputAudioMixerGroup = weaponsGroup;
                     break;
+                // Any other type gets no mixer group set.
             }
         }
     }
