@@ -202,7 +202,7 @@ public class Fish : MonoBehaviour
     }
 
     /***Destroys the fish instance, adds health to the player on bullet damage, spawns drops and deletes the health bar on the fish if there is one***/
-    public void Die(bool x)
+    public void Die(bool isShot)
     {
         // A dead fish is no longer mortal, so a second bullet or the deleter in the same frame
         // does not kill it again.
@@ -211,7 +211,7 @@ public class Fish : MonoBehaviour
         {
             // A fish that leaves the screen without being shot costs the player one health, except
             // heart fish.
-            if (!x)
+            if (!isShot)
             {
                 if (type != "HeartFish")
                 {
@@ -220,7 +220,7 @@ public class Fish : MonoBehaviour
             }
             if (drop != null)
             {
-                if (x)
+                if (isShot)
                 {
                     // This rolls between 1 and maxDropCount drops, inclusive.
                     dropCount = UnityEngine.Random.Range(1, (maxDropCount + 1));
