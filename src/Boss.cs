@@ -94,7 +94,7 @@ public class Boss : MonoBehaviour
             {
                 // Thresholds are whole percents. For example, 50 means a stage change once health
                 // drops below half of maxHealth.
-                if (health / maxHealth < (float)healthPercentForNextStage[stage] / 100f)
+                if (health / maxHealth < healthPercentForNextStage[stage] / 100f)
                 {
                     stage++;
                     nextStage.Invoke();

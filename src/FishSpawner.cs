@@ -79,7 +79,7 @@ public class FishSpawner : MonoBehaviour
             // Each fish is tried against its share of the weight still left, so every fish is
             // picked in proportion to its weight. The last one is picked with certainty once the
             // others are used up.
-            if (UnityEngine.Random.Range(0f, 1f) <= (float)currentWeight[fishNumber] / (float)totalSubtractableWeight)
+            if (UnityEngine.Random.Range(0f, 1f) <= (float)currentWeight[fishNumber] / totalSubtractableWeight)
             {
                 fishPicked = true;
                 // When spawning is inactive, a pick is still made but nothing is scheduled, so the
