@@ -10,7 +10,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/***One test for each job of ../shared/JOBS.md, then the rules the jobs rest on***/
+/***One test for each job the scripts offer, then the rules the jobs rest on***/
 public class JobTests
 {
     /***Loads a scene of the example afresh, with Random seeded***/
@@ -53,7 +53,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_Sound()
+    public void SoundChannels()
     {
         Load("Game");
         AudioManager audio = AudioManager.instance;
@@ -85,7 +85,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_RoundSpawning()
+    public void RoundSpawning()
     {
         StatManager stats = Load("Game");
         // From day 30 the delay is under a frame, so a fish spawns every frame.
@@ -107,7 +107,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_MenuFish()
+    public void MenuFish()
     {
         Load("MainMenu");
         Engine.Run(1f);
@@ -118,7 +118,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_CreditsFish()
+    public void CreditsFish()
     {
         Load("Credits");
         Engine.Run(0.1f);
@@ -131,7 +131,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_FishLife()
+    public void FishLife()
     {
         StatManager stats = Load("Game");
         stats.day = 8;
@@ -160,7 +160,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_ShootingAFish()
+    public void ShootingAFish()
     {
         StatManager stats = Load("Game");
         Fish fish = Spawn(Spawner().table1[0]);
@@ -193,7 +193,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_Drops()
+    public void DropsAreCollected()
     {
         StatManager stats = Load("Game");
         GameObject gun = GameObject.Find("Gun");
@@ -225,7 +225,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_Boss()
+    public void BossFight()
     {
         StatManager stats = Load("Game");
         Spawner().fishSpawningActive = true;
@@ -256,7 +256,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_CrabBoss()
+    public void CrabBoss()
     {
         Load("Game");
         Boss boss = LandBoss();
@@ -303,7 +303,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_Credits()
+    public void CreditsRoll()
     {
         Load("Credits");
         Engine.Run(0.1f);
@@ -320,7 +320,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_Fps()
+    public void FpsCounter()
     {
         Load("Game");
         Engine.Run(1f / 60f);
@@ -328,7 +328,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_TimedDestroy()
+    public void TimedDestroy()
     {
         StatManager stats = Load("Game");
         GameObject blood = UnityEngine.Object.Instantiate(stats.bloodParticles);
@@ -339,7 +339,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_GunStats()
+    public void GunStats()
     {
         Load("Game");
         GunInstance gun = GameObject.Find("Gun").GetComponent<GunInstance>();
